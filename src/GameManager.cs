@@ -157,7 +157,7 @@ public class GameManager : MonoBehaviour {
 			RaycastHit2D hitTop = Physics2D.Raycast((Vector2) spawnPoint.position + new Vector2(0.0f, -0.5f), Vector2.zero);
 			// Spawn only when the point below the spawn point is not already a cube, which keeps
 			// them from stacking at the opening; a cube is still used from the count when skipped.
-			bool skip = false || hitTop.collider.gameObject.name != "IceCube(Clone)";
+			bool skip = hitTop.collider == null || hitTop.collider.gameObject.name != "IceCube(Clone)";
 
 			if (skip) {	
 				DispenseBigIceCube(spawnPoint.position);
