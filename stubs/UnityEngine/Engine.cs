@@ -97,7 +97,8 @@ namespace UnityEngine
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
 		/// <summary>Drawn with some size inside the main camera's view.</summary>
-		public bool isVisible => enabled && gameObject.activeInHierarchy && bounds.size.x * bounds.size.y != 0 && Camera.main is Camera camera && camera.view.Intersects(bounds);
+		public bool isVisible => enabled && gameObject.activeInHierarchy && bounds is Bounds drawn && drawn.size.x * drawn.size.y != 0
+			&& Camera.main is Camera camera && camera.view.Intersects(drawn);
 	}
 
 	public sealed class SpriteRenderer : Renderer

@@ -53,13 +53,13 @@ namespace UnityEngine
 				body.force = Vector2.zero;
 			}
 
-			List<Collider2D> colliders = Colliders().ToList();
+			var colliders = Colliders().Select(c => (collider: c, bounds: c.bounds, moving: Moving(c.attachedRigidbody))).ToList();
 			var now = new HashSet<(Collider2D, Collider2D)>();
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++)
-					if (colliders[i].gameObject != colliders[j].gameObject && (Moving(colliders[i].attachedRigidbody) || Moving(colliders[j].attachedRigidbody))
+					if (colliders[i].collider.gameObject != colliders[j].collider.gameObject && (colliders[i].moving || colliders[j].moving)
 						&& colliders[i].bounds.Intersects(colliders[j].bounds))
-						now.Add((colliders[i], colliders[j]));
+						now.Add((colliders[i].collider, colliders[j].collider));
 			foreach ((Collider2D a, Collider2D b) in now.Except(contacts).ToList())
 				Touch(a, b, "OnCollisionEnter2D");
 			foreach ((Collider2D a, Collider2D b) in contacts.Except(now).ToList())
