@@ -157,9 +157,9 @@ public class GameManager : MonoBehaviour {
 			RaycastHit2D hitTop = Physics2D.Raycast((Vector2) spawnPoint.position + new Vector2(0.0f, -0.5f), Vector2.zero);
 			// Spawn only when the point below the spawn point is not already a cube, which keeps
 			// them from stacking at the opening; a cube is still used from the count when skipped.
-			bool skip = hitTop.collider == null || hitTop.collider.gameObject.name != "IceCube(Clone)";
+			bool spawnPointFree = hitTop.collider == null || hitTop.collider.gameObject.name != "IceCube(Clone)";
 
-			if (skip) {	
+			if (spawnPointFree) {	
 				DispenseBigIceCube(spawnPoint.position);
 			}
 
@@ -169,16 +169,16 @@ public class GameManager : MonoBehaviour {
 	// Set the "Drink this smoothie"-button to the current system language
 	public void setLocalization(string loc) {
 		// Looks for a button sprite named after the language code, with English as fallback.
-		Sprite temp = Resources.Load<Sprite>("Buttons/drinkbutton_" + loc);
+		Sprite localizedSprite = Resources.Load<Sprite>("Buttons/drinkbutton_" + loc);
 		//should be in english but wasnt; fix it
-		if (temp == null)
+		if (localizedSprite == null)
 		{
 			drinkButton.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Buttons/drinkbutton_en");
 		}
 		//everything is fine. Lets just fall back on system language
 		else
 		{
-			drinkButton.GetComponent<SpriteRenderer>().sprite = temp;
+			drinkButton.GetComponent<SpriteRenderer>().sprite = localizedSprite;
 		}		
 	} 
 
