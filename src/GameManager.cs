@@ -252,7 +252,7 @@ public class GameManager : MonoBehaviour {
 		int i = UnityEngine.Random.Range(0, iceCubeSpritesBig.Length);
 		Sprite image = iceCubeSpritesBig[i];
 		GameObject iceCube = DispenseIceCube(position, image);
-		iceCube.tag = "IceCubeBig";
+		iceCube.tag = IceCube.k_iceCubeBig;
 		iceCube.GetComponent<IceCube> ().SetColliderForIndex (i);
 	}
 
@@ -261,7 +261,7 @@ public class GameManager : MonoBehaviour {
 		int i = UnityEngine.Random.Range(0, iceCubeSpritesMedium.Length);
 		Sprite image = iceCubeSpritesMedium[i];
 		GameObject iceCube = DispenseIceCube(position, image);
-		iceCube.tag = "IceCubeMedium";
+		iceCube.tag = IceCube.k_iceCubeMedium;
 		
 		CircleCollider2D circleCollider = iceCube.AddComponent<CircleCollider2D>();
 		circleCollider.radius = 0.2f;
@@ -272,7 +272,7 @@ public class GameManager : MonoBehaviour {
 		int i = UnityEngine.Random.Range(0, iceCubeSpritesSmall.Length);
 		Sprite image = iceCubeSpritesSmall[i];
 		GameObject iceCube = DispenseIceCube(position, image);
-		iceCube.tag = "IceCubeSmall";
+		iceCube.tag = IceCube.k_iceCubeSmall;
 		
 		CircleCollider2D circleCollider = iceCube.AddComponent<CircleCollider2D>();
 		circleCollider.radius = 0.1f;
@@ -304,7 +304,7 @@ public class GameManager : MonoBehaviour {
 		
 			GameObject go = child.gameObject;
 			
-			if (go.tag.Equals("IceCubeBig")){
+			if (go.tag.Equals(IceCube.k_iceCubeBig)){
 				/*0 1
 				  2 3
 				*/

@@ -128,9 +128,8 @@ public class PushButton : MonoBehaviour {
 				case IceCrusherGlowState.LightsTurningOff:
 					{
 						glowState = IceCrusherGlowState.LightsTurningOn;
-						// Reverses the fade from its current alpha by shifting startTime; this
-						// relies on glowDuration being 0.5.
-						float oldLerp = 0.5f - (Time.time - startTime);
+						// Reverses the fade from its current alpha by shifting startTime.
+						float oldLerp = glowDuration - (Time.time - startTime);
 						startTime = Time.time - oldLerp;
 					}
 					break;
