@@ -20,8 +20,6 @@ public class DrinkButton : MonoBehaviour {
 	}
 
 	private void RepositionSpriteToScreen () {
-		SpriteRenderer sprite = GetComponent<SpriteRenderer> ();
-
 		transform.localPosition = new Vector3 (transform.position.x, -(Camera.main.orthographicSize / 2f), -3f);
 	}
 
